@@ -3,7 +3,6 @@ using LandeBex.Modules.AppPermissions;
 using LandeBex.Modules.DesktopAppearance;
 using LandeBex.Modules.Diagnostics;
 using LandeBex.Modules.DiskCleanup;
-using LandeBex.Modules.Gaming;
 using LandeBex.Modules.GamingPlatforms;
 using LandeBex.Modules.Health;
 using LandeBex.Modules.History;

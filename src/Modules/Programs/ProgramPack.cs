@@ -63,7 +63,7 @@ public sealed class ProgramPack : IProgramPack
 
             progress.Report(new ProgramInstallProgress(
                 $"{action.Title}: Hazırlanıyor…",
-                Percent: basePct));
+                percent: basePct));
 
             try
             {
@@ -71,7 +71,7 @@ public sealed class ProgramPack : IProgramPack
                 {
                     progress.Report(new ProgramInstallProgress(
                         $"{action.Title}: Zaten kurulu",
-                        Percent: basePct + slice));
+                        percent: basePct + slice));
                     continue;
                 }
 
@@ -79,7 +79,7 @@ public sealed class ProgramPack : IProgramPack
                 {
                     progress.Report(new ProgramInstallProgress(
                         $"{action.Title}: {action.UnavailableStatus ?? "Kit yok"}",
-                        Percent: basePct + slice));
+                        percent: basePct + slice));
                     continue;
                 }
 
@@ -116,7 +116,7 @@ public sealed class ProgramPack : IProgramPack
                 failed++;
                 progress.Report(new ProgramInstallProgress(
                     $"{action.Title}: Başarısız",
-                    Percent: basePct + slice));
+                    percent: basePct + slice));
             }
         }
 

@@ -33,7 +33,10 @@ public sealed class SimpleSilentInstallAction : IProgramAction
         Func<string?> launchPath,
         bool requiresAdmin = true,
         bool useShellExecute = false,
-        string[]? uninstallNameFragments = null)
+        string[]? uninstallNameFragments = null,
+        bool verifyAuthenticode = false,
+        bool launchAfterInstall = false,
+        string[]? processNamesToWaitFor = null)
     {
         _installer = installer;
         _id = id;

@@ -1,0 +1,11 @@
+using Microsoft.UI.Xaml;
+
+namespace LandeBex;
+
+public sealed partial class MainWindow : Window
+{
+    public MainWindow()
+    {
+        InitializeComponent();
+    }
+}

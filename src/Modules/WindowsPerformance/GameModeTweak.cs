@@ -1,0 +1,16 @@
+using LandeBex.Core;
+using LandeBex.Services;
+
+namespace LandeBex.Modules.WindowsPerformance;
+
+// SKELETON (issue 5): replaced by the real tweak.
+public sealed class GameModeTweak : TweakBase
+{
+    public GameModeTweak(RegistryPolicyService registry, ExplorerRestartService explorer) : base(registry, explorer) { }
+    public override string Id => "GameModeTweak";
+    public override string Title => "";
+    public override string IconGlyph => "";
+    public override bool ReadIsEnabled() => throw new NotImplementedException();
+    public override void Apply(bool enabled) => throw new NotImplementedException();
+    public override void RestoreDefault() => throw new NotImplementedException();
+}
