@@ -152,6 +152,7 @@ public sealed partial class CategoryContentView : UserControl
             if (oemTweaks.Count > 0)
             {
                 TweakList.Children.Add(CreateSectionHeader("Destek / OEM"));
+                TweakList.Children.Add(new OemDestekPanelControl());
                 foreach (var tweak in oemTweaks)
                 {
                     var card = new TweakCardControl();

@@ -1,0 +1,27 @@
+namespace LandeBex.Tests;
+
+/// <summary>
+/// Points HOME (and so the user's profile, documents and app data folders) at a fresh temporary
+/// folder for one test, and puts everything back when disposed.
+/// </summary>
+internal sealed class TestHome : IDisposable
+{
+    private readonly string? _oldHome = Environment.GetEnvironmentVariable("HOME");
+    private readonly string? _oldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+
+    public TestHome()
+    {
+        Path = Directory.CreateTempSubdirectory("landebex-home-").FullName;
+        Environment.SetEnvironmentVariable("HOME", Path);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+    }
+
+    public string Path { get; }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("HOME", _oldHome);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _oldData);
+        Directory.Delete(Path, recursive: true);
+    }
+}
