@@ -1,18 +1,24 @@
-using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
 
 namespace LandeBex.Modules.Programs;
 
-// SKELETON (issue 6): replaced by the real action.
-public sealed class AnyDeskInstallAction : IProgramAction
+/// <summary>
+/// AnyDesk from the bundled kit Assets\Bundled\AnyDesk\Anydesk.exe: copied to the tools folder and
+/// opened; no other version is downloaded.
+/// </summary>
+public sealed class AnyDeskInstallAction : DelegatingProgramAction
 {
-    private readonly ProgramInstallService _installer;
-    public AnyDeskInstallAction(ProgramInstallService installer) => _installer = installer;
-    public string Id => "program-anydesk";
-    public string Title => "AnyDesk";
-    public string Description => "";
-    public string IconGlyph => "";
-    public bool IsInstalled() => false;
-    public string? GetLaunchPath() => null;
-    public Task InstallAsync(IProgress<ProgramInstallProgress> progress, CancellationToken cancellationToken) => throw new NotImplementedException();
+    public AnyDeskInstallAction(ProgramInstallService installer)
+        : base(new BundledKitInstallAction(
+            installer,
+            "program-anydesk",
+            Strings.Program_AnyDesk,
+            Strings.Program_AnyDesk_Desc,
+            "\uE8AF",
+            "AnyDesk",
+            "Anydesk.exe",
+            Strings.Program_Error_AnyDeskMissing))
+    {
+    }
 }

@@ -1,18 +1,24 @@
-using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
 
 namespace LandeBex.Modules.Programs;
 
-// SKELETON (issue 6): replaced by the real action.
-public sealed class AomeiBackupperInstallAction : IProgramAction
+/// <summary>
+/// AOMEI Backupper from the bundled kit Assets\Bundled\AOMEI\AOMEI Backupper.exe: copied to the
+/// tools folder and opened; uninstall deletes that copy.
+/// </summary>
+public sealed class AomeiBackupperInstallAction : DelegatingProgramAction
 {
-    private readonly ProgramInstallService _installer;
-    public AomeiBackupperInstallAction(ProgramInstallService installer) => _installer = installer;
-    public string Id => "program-aomeibackupper";
-    public string Title => "AomeiBackupper";
-    public string Description => "";
-    public string IconGlyph => "";
-    public bool IsInstalled() => false;
-    public string? GetLaunchPath() => null;
-    public Task InstallAsync(IProgress<ProgramInstallProgress> progress, CancellationToken cancellationToken) => throw new NotImplementedException();
+    public AomeiBackupperInstallAction(ProgramInstallService installer)
+        : base(new BundledKitInstallAction(
+            installer,
+            "program-aomei",
+            Strings.Program_Aomei,
+            Strings.Program_Aomei_Desc,
+            "\uE8C5",
+            "AOMEI",
+            "AOMEI Backupper.exe",
+            Strings.Program_Error_AomeiMissing))
+    {
+    }
 }

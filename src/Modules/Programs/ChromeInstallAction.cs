@@ -1,18 +1,36 @@
-using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
+using static LandeBex.Modules.Programs.ProgramCatalog;
 
 namespace LandeBex.Modules.Programs;
 
-// SKELETON (issue 6): replaced by the real action.
-public sealed class ChromeInstallAction : IProgramAction
+/// <summary>
+/// Google Chrome from Google's Enterprise x64 MSI, installed silently through msiexec; an
+/// installed Chrome is opened instead.
+/// </summary>
+public sealed class ChromeInstallAction : DelegatingProgramAction
 {
-    private readonly ProgramInstallService _installer;
-    public ChromeInstallAction(ProgramInstallService installer) => _installer = installer;
-    public string Id => "program-chrome";
-    public string Title => "Chrome";
-    public string Description => "";
-    public string IconGlyph => "";
-    public bool IsInstalled() => false;
-    public string? GetLaunchPath() => null;
-    public Task InstallAsync(IProgress<ProgramInstallProgress> progress, CancellationToken cancellationToken) => throw new NotImplementedException();
+    public const string DownloadUrl =
+        "https://dl.google.com/dl/chrome/install/googlechromestandaloneenterprise64.msi";
+
+    public ChromeInstallAction(ProgramInstallService installer)
+        : base(new SimpleSilentInstallAction(
+            installer,
+            "program-chrome",
+            Strings.Program_Chrome,
+            Strings.Program_Chrome_Desc,
+            "\uE774",
+            DownloadUrl,
+            "googlechromestandaloneenterprise64.msi",
+            "",
+            () => IsPresentOnDisk(ExeCandidates()) || IsUninstallPresent("Google Chrome"),
+            () => FirstExisting(ExeCandidates())))
+    {
+    }
+
+    private static string[] ExeCandidates() =>
+    [
+        Pf("Google", "Chrome", "Application", "chrome.exe"),
+        Px86("Google", "Chrome", "Application", "chrome.exe")
+    ];
 }

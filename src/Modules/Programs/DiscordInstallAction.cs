@@ -1,18 +1,42 @@
-using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
+using static LandeBex.Modules.Programs.ProgramCatalog;
 
 namespace LandeBex.Modules.Programs;
 
-// SKELETON (issue 6): replaced by the real action.
-public sealed class DiscordInstallAction : IProgramAction
+/// <summary>
+/// Discord from its official Windows installer, run silently (-s). Discord installs per user under
+/// LocalAppData\Discord\app-&lt;version&gt; and registers a per-user uninstall entry.
+/// </summary>
+public sealed class DiscordInstallAction : DelegatingProgramAction
 {
-    private readonly ProgramInstallService _installer;
-    public DiscordInstallAction(ProgramInstallService installer) => _installer = installer;
-    public string Id => "program-discord";
-    public string Title => "Discord";
-    public string Description => "";
-    public string IconGlyph => "";
-    public bool IsInstalled() => false;
-    public string? GetLaunchPath() => null;
-    public Task InstallAsync(IProgress<ProgramInstallProgress> progress, CancellationToken cancellationToken) => throw new NotImplementedException();
+    public const string DownloadUrl =
+        "https://discord.com/api/downloads/distributions/app/installers/latest?channel=stable&platform=win&arch=x64";
+
+    public DiscordInstallAction(ProgramInstallService installer)
+        : base(new SimpleSilentInstallAction(
+            installer,
+            "program-discord",
+            Strings.Program_Discord,
+            Strings.Program_Discord_Desc,
+            "\uE8BD",
+            DownloadUrl,
+            "DiscordSetup.exe",
+            "-s",
+            () => FindExe() != null || IsUninstallPresent("Discord"),
+            FindExe))
+    {
+    }
+
+    /// <summary>Discord.exe of the newest app-* folder, or null when none exists.</summary>
+    private static string? FindExe()
+    {
+        var root = Lp("Discord");
+        if (!Directory.Exists(root))
+            return null;
+        return Directory.GetDirectories(root, "app-*")
+            .OrderByDescending(d => d, StringComparer.OrdinalIgnoreCase)
+            .Select(d => Path.Combine(d, "Discord.exe"))
+            .FirstOrDefault(File.Exists);
+    }
 }

@@ -1,18 +1,36 @@
-using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
+using static LandeBex.Modules.Programs.ProgramCatalog;
 
 namespace LandeBex.Modules.Programs;
 
-// SKELETON (issue 6): replaced by the real action.
-public sealed class EdgeInstallAction : IProgramAction
+/// <summary>
+/// Microsoft Edge from the Enterprise x64 MSI, installed silently. Edge is part of Windows, so it
+/// offers no uninstall.
+/// </summary>
+public sealed class EdgeInstallAction : DelegatingProgramAction
 {
-    private readonly ProgramInstallService _installer;
-    public EdgeInstallAction(ProgramInstallService installer) => _installer = installer;
-    public string Id => "program-edge";
-    public string Title => "Edge";
-    public string Description => "";
-    public string IconGlyph => "";
-    public bool IsInstalled() => false;
-    public string? GetLaunchPath() => null;
-    public Task InstallAsync(IProgress<ProgramInstallProgress> progress, CancellationToken cancellationToken) => throw new NotImplementedException();
+    public const string DownloadUrl = "https://go.microsoft.com/fwlink/?LinkID=2093437";
+
+    public EdgeInstallAction(ProgramInstallService installer)
+        : base(new SimpleSilentInstallAction(
+            installer,
+            "program-microsoft-edge",
+            Strings.Program_Edge,
+            Strings.Program_Edge_Desc,
+            "\uE909",
+            DownloadUrl,
+            "MicrosoftEdgeEnterpriseX64.msi",
+            "",
+            () => IsPresentOnDisk(ExeCandidates()) || IsUninstallPresent("Microsoft Edge"),
+            () => FirstExisting(ExeCandidates()),
+            uninstallNameFragments: []))
+    {
+    }
+
+    private static string[] ExeCandidates() =>
+    [
+        Px86("Microsoft", "Edge", "Application", "msedge.exe"),
+        Pf("Microsoft", "Edge", "Application", "msedge.exe")
+    ];
 }

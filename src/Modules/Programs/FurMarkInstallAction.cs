@@ -1,18 +1,26 @@
-using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
 
 namespace LandeBex.Modules.Programs;
 
-// SKELETON (issue 6): replaced by the real action.
-public sealed class FurMarkInstallAction : IProgramAction
+/// <summary>
+/// FurMark 2 from Geeks3D's portable zip, unpacked to LocalAppData\LandeBex\Tools\FurMark.
+/// </summary>
+public sealed class FurMarkInstallAction : DelegatingProgramAction
 {
-    private readonly ProgramInstallService _installer;
-    public FurMarkInstallAction(ProgramInstallService installer) => _installer = installer;
-    public string Id => "program-furmark";
-    public string Title => "FurMark";
-    public string Description => "";
-    public string IconGlyph => "";
-    public bool IsInstalled() => false;
-    public string? GetLaunchPath() => null;
-    public Task InstallAsync(IProgress<ProgramInstallProgress> progress, CancellationToken cancellationToken) => throw new NotImplementedException();
+    public const string DownloadUrl = "https://geeks3d.com/dl/get/748";
+
+    public FurMarkInstallAction(ProgramInstallService installer, string downloadUrl = DownloadUrl)
+        : base(new PortableZipInstallAction(
+            installer,
+            "program-furmark",
+            Strings.Program_FurMark,
+            Strings.Program_FurMark_Desc,
+            "\uE7F3",
+            downloadUrl,
+            "FurMark_win64.zip",
+            "FurMark",
+            "FurMark_GUI.exe"))
+    {
+    }
 }

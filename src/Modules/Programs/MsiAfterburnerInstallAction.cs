@@ -1,18 +1,34 @@
-using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
+using static LandeBex.Modules.Programs.ProgramCatalog;
 
 namespace LandeBex.Modules.Programs;
 
-// SKELETON (issue 6): replaced by the real action.
-public sealed class MsiAfterburnerInstallAction : IProgramAction
+/// <summary>
+/// MSI Afterburner: downloads MSI's installer zip, unpacks it and runs the setup inside with /S.
+/// </summary>
+public sealed class MsiAfterburnerInstallAction : DelegatingProgramAction
 {
-    private readonly ProgramInstallService _installer;
-    public MsiAfterburnerInstallAction(ProgramInstallService installer) => _installer = installer;
-    public string Id => "program-msiafterburner";
-    public string Title => "MsiAfterburner";
-    public string Description => "";
-    public string IconGlyph => "";
-    public bool IsInstalled() => false;
-    public string? GetLaunchPath() => null;
-    public Task InstallAsync(IProgress<ProgramInstallProgress> progress, CancellationToken cancellationToken) => throw new NotImplementedException();
+    public const string DownloadUrl = "https://download.msi.com/uti_exe/vga/MSIAfterburnerSetup.zip";
+
+    public MsiAfterburnerInstallAction(ProgramInstallService installer)
+        : base(new SimpleSilentInstallAction(
+            installer,
+            "program-afterburner",
+            Strings.Program_Afterburner,
+            Strings.Program_Afterburner_Desc,
+            "\uE7F3",
+            DownloadUrl,
+            "MSIAfterburnerSetup.zip",
+            "/S",
+            () => IsPresentOnDisk(ExeCandidates()) || IsUninstallPresent("MSI Afterburner"),
+            () => FirstExisting(ExeCandidates())))
+    {
+    }
+
+    private static string[] ExeCandidates() =>
+    [
+        Px86("MSI Afterburner", "MSIAfterburner.exe"),
+        Pf("MSI Afterburner", "MSIAfterburner.exe")
+    ];
 }

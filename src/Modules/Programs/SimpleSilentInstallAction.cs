@@ -1,9 +1,14 @@
+using System.Diagnostics;
 using LandeBex.Core;
+using LandeBex.Resources;
 using LandeBex.Services;
 
 namespace LandeBex.Modules.Programs;
 
-/// <summary>EXE/MSI indirir ve arka planda kurar.</summary>
+/// <summary>
+/// EXE/MSI indirir ve arka planda kurar. A .zip download is unpacked and the setup inside it is
+/// run the same way.
+/// </summary>
 public sealed class SimpleSilentInstallAction : IProgramAction
 {
     private readonly ProgramInstallService _installer;
@@ -19,6 +24,9 @@ public sealed class SimpleSilentInstallAction : IProgramAction
     private readonly bool _requiresAdmin;
     private readonly bool _useShellExecute;
     private readonly string[] _uninstallNameFragments;
+    private readonly bool _verifyAuthenticode;
+    private readonly bool _launchAfterInstall;
+    private readonly string[] _processNamesToWaitFor;
 
     public SimpleSilentInstallAction(
         ProgramInstallService installer,
@@ -53,6 +61,9 @@ public sealed class SimpleSilentInstallAction : IProgramAction
         // Without explicit fragments the title is the uninstall name; an empty array turns
         // uninstall off through CanUninstall.
         _uninstallNameFragments = uninstallNameFragments ?? new[] { title };
+        _verifyAuthenticode = verifyAuthenticode;
+        _launchAfterInstall = launchAfterInstall;
+        _processNamesToWaitFor = processNamesToWaitFor ?? [];
     }
 
     public string Id => _id;
@@ -83,9 +94,11 @@ public sealed class SimpleSilentInstallAction : IProgramAction
             return;
         }
 
-        // The installer goes to the download folder and the finally block deletes it whether the
-        // install succeeds or fails.
+        // The installer goes to the download folder and the finally block deletes it (and what a
+        // zip unpacked) whether the install succeeds, fails or is refused.
         var dest = Path.Combine(_installer.GetDownloadDirectory(), _fileName);
+        var isZip = _fileName.EndsWith(".zip", StringComparison.OrdinalIgnoreCase);
+        var unpackDir = Path.Combine(_installer.GetDownloadDirectory(), Path.GetFileNameWithoutExtension(_fileName));
         try
         {
             progress.Report(new ProgramInstallProgress("İndiriliyor…", 0));
@@ -100,16 +113,31 @@ public sealed class SimpleSilentInstallAction : IProgramAction
 
             progress.Report(new ProgramInstallProgress("Kuruluyor…", 90));
 
+            // From a zip, the first exe whose name says setup is run, else the first exe at all.
+            var setup = dest;
+            if (isZip)
+            {
+                _installer.ExtractZip(dest, unpackDir);
+                setup = Directory.EnumerateFiles(unpackDir, "*.exe", SearchOption.AllDirectories)
+                    .OrderByDescending(f => Path.GetFileName(f).Contains("setup", StringComparison.OrdinalIgnoreCase))
+                    .FirstOrDefault() ?? throw new FileNotFoundException(Strings.Program_Error_Install, dest);
+            }
+
+            // An installer whose signature does not verify, or cannot be verified, is never run;
+            // the finally block deletes it.
+            if (_verifyAuthenticode && !AuthenticodeVerifier.IsTrusted(setup))
+                throw new InvalidOperationException("Kurucunun dijital imzası doğrulanamadı; kurulum durduruldu.");
+
             int exit;
             // For an MSI the arguments go to msiexec. Blank arguments get a quiet install with no
             // restart, and arguments that already contain /i are passed unchanged.
             if (_fileName.EndsWith(".msi", StringComparison.OrdinalIgnoreCase))
             {
                 var args = string.IsNullOrWhiteSpace(_silentArgs)
-                    ? $"/i \"{dest}\" /qn /norestart"
+                    ? $"/i \"{setup}\" /qn /norestart"
                     : _silentArgs.Contains("/i", StringComparison.OrdinalIgnoreCase)
                         ? _silentArgs
-                        : $"/i \"{dest}\" {_silentArgs}";
+                        : $"/i \"{setup}\" {_silentArgs}";
                 exit = await _installer.RunProcessAsync("msiexec.exe", args, cancellationToken)
                     .ConfigureAwait(false);
             }
@@ -119,21 +147,27 @@ public sealed class SimpleSilentInstallAction : IProgramAction
                 if (tools != null)
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(tools)!);
-                    File.Copy(dest, tools, overwrite: true);
+                    File.Copy(setup, tools, overwrite: true);
                     exit = 0;
                 }
                 else
                 {
                     // Otherwise the file is started through the shell with no arguments.
-                    exit = await _installer.RunProcessAsync(dest, string.Empty, cancellationToken, null, true)
+                    exit = await _installer.RunProcessAsync(setup, string.Empty, cancellationToken, null, true)
                         .ConfigureAwait(false);
                 }
             }
             else
             {
-                exit = await _installer.RunProcessAsync(dest, _silentArgs, cancellationToken, null, _useShellExecute)
+                exit = await _installer.RunProcessAsync(setup, _silentArgs, cancellationToken, null, _useShellExecute)
                     .ConfigureAwait(false);
             }
+
+            // Some installers hand the work to another process and exit early: while such a
+            // process still runs and the program is not detected yet, wait at most 60 s
+            // (40 × 1.5 s, like SpotifyInstallAction).
+            for (int i = 0; i < 40 && IsWaitedProcessRunning() && !IsInstalled(); i++)
+                await Task.Delay(1500, cancellationToken).ConfigureAwait(false);
 
             // 0 is success; 3010 and 1641 also count as success here because they report a needed
             // or started restart.
@@ -150,10 +184,24 @@ public sealed class SimpleSilentInstallAction : IProgramAction
                 await Task.Delay(1500, cancellationToken).ConfigureAwait(false);
 
             progress.Report(new ProgramInstallProgress("Kurulum tamamlandı", 100));
+            if (_launchAfterInstall)
+                ProgramInstallService.TryLaunch(GetLaunchPath());
         }
         finally
         {
             _installer.TryDelete(dest);
+            if (isZip)
+            {
+                try
+                {
+                    if (Directory.Exists(unpackDir))
+                        Directory.Delete(unpackDir, true);
+                }
+                catch
+                {
+                    /* ignore */
+                }
+            }
         }
     }
 
@@ -192,6 +240,16 @@ public sealed class SimpleSilentInstallAction : IProgramAction
 
         progress.Report(new ProgramInstallProgress("Kaldırıldı", 100));
     }
+
+    /// <summary>True while a process with one of the names to wait for is running.</summary>
+    private bool IsWaitedProcessRunning() =>
+        _processNamesToWaitFor.Any(name =>
+        {
+            var found = Process.GetProcessesByName(name);
+            foreach (var p in found)
+                p.Dispose();
+            return found.Length > 0;
+        });
 
     /// <summary>Başlatma yolu Tools klasörü altındaysa o yolu döndürür.</summary>
     private string? GuessToolsDestination()

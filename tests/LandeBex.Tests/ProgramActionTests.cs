@@ -1,0 +1,169 @@
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using LandeBex.Core;
+using LandeBex.Modules.Programs;
+using LandeBex.Resources;
+using LandeBex.Services;
+using LandeBex.ViewModels;
+using Xunit;
+
+namespace LandeBex.Tests;
+
+/// <summary>
+/// Program actions as the UI drives them. Each test gets its own HOME (so the tools folder and
+/// Downloads land in a temp folder) and a listener on 127.0.0.1 that serves /furmark.zip (a zip
+/// holding FurMark_GUI.exe), /setup.exe (an unsigned stand-in) and 404 for anything else.
+/// </summary>
+public sealed class ProgramActionTests : IDisposable
+{
+    private readonly string? _oldHome = Environment.GetEnvironmentVariable("HOME");
+    private readonly string? _oldXdgData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+    private readonly string _home = Directory.CreateTempSubdirectory("landebex-home").FullName;
+    private readonly HttpListener _listener = new();
+    private readonly string _baseUrl;
+
+    public ProgramActionTests()
+    {
+        Environment.SetEnvironmentVariable("HOME", _home);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+        // GetFolderPath answers "" for a LocalApplicationData folder that does not exist yet.
+        Directory.CreateDirectory(Path.Combine(_home, ".local", "share"));
+
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        _baseUrl = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        _listener.Prefixes.Add(_baseUrl);
+        _listener.Start();
+        _ = ServeAsync();
+    }
+
+    public void Dispose()
+    {
+        _listener.Close();
+        Environment.SetEnvironmentVariable("HOME", _oldHome);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _oldXdgData);
+        Directory.Delete(_home, true);
+    }
+
+    [Fact]
+    public async Task PortableZipInstallsFromServedZipThenUninstalls()
+    {
+        var vm = new ProgramActionViewModel(new FurMarkInstallAction(AppServices.ProgramInstaller, _baseUrl + "furmark.zip"));
+
+        Assert.Null(await vm.ExecuteAsync());
+        Assert.True(vm.IsInstalled);
+        Assert.True(vm.ShowUninstall);
+        Assert.True(File.Exists(Path.Combine(_home, ".local", "share", "LandeBex", "Tools", "FurMark", "FurMark_GUI.exe")));
+
+        Assert.Null(await vm.UninstallAsync());
+        Assert.False(vm.IsInstalled);
+    }
+
+    [Fact]
+    public async Task MissingLocalKitsAreReportedAndNothingIsInstalled()
+    {
+        var modules = AppServices.Categories.GetAll();
+        var anyDesk = modules.SelectMany(m => m.ProgramActions).Single(a => a.Id == "program-anydesk");
+        var anyDeskRow = new ProgramActionViewModel(anyDesk);
+        Assert.Equal(Strings.Program_Status_KitMissing, anyDeskRow.StatusLabel);
+        Assert.Equal(Strings.Program_Status_KitMissing, await anyDeskRow.ExecuteAsync());
+        Assert.False(anyDesk.IsInstalled());
+        var error = await Assert.ThrowsAsync<FileNotFoundException>(
+            () => anyDesk.InstallAsync(new Recorder(), CancellationToken.None));
+        Assert.Equal(Strings.Program_Error_AnyDeskMissing, error.Message);
+
+        var aomeiRow = new ProgramActionViewModel(modules.Single(m => m.Id == "backup").ProgramActions.Single());
+        Assert.Equal(Strings.Program_Status_KitMissing, aomeiRow.StatusLabel);
+
+        // The Hard Disk Sentinel package is looked up in the (empty) Downloads folder.
+        var hdsRow = new ProgramActionViewModel(new HardDiskSentinelInstallAction(AppServices.ProgramInstaller));
+        Assert.Equal(Strings.Program_Error_PackageMissing, await hdsRow.ExecuteAsync());
+    }
+
+    [Fact]
+    public async Task PackCountsItsFailedItems()
+    {
+        var pack = new ProgramPack("pack-test", "Test", "", "",
+        [
+            SignedSetup(_baseUrl + "missing.exe"),
+            new FurMarkInstallAction(AppServices.ProgramInstaller, _baseUrl + "furmark.zip")
+        ]);
+        var recorder = new Recorder();
+
+        await pack.InstallPackAsync(recorder, CancellationToken.None);
+
+        Assert.Equal("Paket bitti — 1 öğe başarısız", recorder.Texts[^1]);
+        Assert.Equal(1, pack.CountInstalled());
+    }
+
+    [Fact]
+    public void CatalogActionsHaveUniqueIdsIncludingThoseCallersUse()
+    {
+        var ids = AppServices.Categories.GetAll().SelectMany(m => m.ProgramActions).Select(a => a.Id).ToList();
+
+        Assert.Equal(ids.Count, ids.Distinct().Count());
+        Assert.Subset(ids.ToHashSet(),
+            new HashSet<string> { "program-anydesk", "program-chrome", "program-discord", "program-microsoft-edge" });
+    }
+
+    [Fact]
+    public async Task SignatureCheckRefusesAnInstallerThatCannotBeVerified()
+    {
+        // wintrust.dll is absent here, so verification cannot run and must count as a failure;
+        // without the check the stand-in would be started and fail with another message.
+        var vm = new ProgramActionViewModel(SignedSetup(_baseUrl + "setup.exe"));
+
+        Assert.Contains("imza", await vm.ExecuteAsync());
+        Assert.False(File.Exists(Path.Combine(AppServices.ProgramInstaller.GetDownloadDirectory(), "test-setup.exe")));
+    }
+
+    private static SimpleSilentInstallAction SignedSetup(string url) =>
+        new(AppServices.ProgramInstaller, "test-setup", "Test Setup", "", "", url, "test-setup.exe", "/S",
+            () => false, () => null, verifyAuthenticode: true);
+
+    private async Task ServeAsync()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = await _listener.GetContextAsync();
+            }
+            catch
+            {
+                return;
+            }
+
+            byte[]? body = context.Request.Url!.AbsolutePath switch
+            {
+                "/furmark.zip" => FurMarkZip(),
+                "/setup.exe" => "MZ"u8.ToArray(),
+                _ => null
+            };
+            context.Response.StatusCode = body is null ? 404 : 200;
+            if (body is not null)
+                await context.Response.OutputStream.WriteAsync(body);
+            context.Response.Close();
+        }
+    }
+
+    private static byte[] FurMarkZip()
+    {
+        using var stream = new MemoryStream();
+        using (var zip = new ZipArchive(stream, ZipArchiveMode.Create))
+        using (var entry = zip.CreateEntry("FurMark_GUI.exe").Open())
+            entry.Write("MZ"u8);
+        return stream.ToArray();
+    }
+
+    /// <summary>Records reports as they are made, with no posting to another thread.</summary>
+    private sealed class Recorder : IProgress<ProgramInstallProgress>
+    {
+        public List<string> Texts { get; } = [];
+
+        public void Report(ProgramInstallProgress value) => Texts.Add(value.StatusText);
+    }
+}
