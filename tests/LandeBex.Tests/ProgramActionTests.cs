@@ -17,19 +17,12 @@ namespace LandeBex.Tests;
 /// </summary>
 public sealed class ProgramActionTests : IDisposable
 {
-    private readonly string? _oldHome = Environment.GetEnvironmentVariable("HOME");
-    private readonly string? _oldXdgData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-    private readonly string _home = Directory.CreateTempSubdirectory("landebex-home").FullName;
+    private readonly TestHome _testHome = new();
     private readonly HttpListener _listener = new();
     private readonly string _baseUrl;
 
     public ProgramActionTests()
     {
-        Environment.SetEnvironmentVariable("HOME", _home);
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
-        // GetFolderPath answers "" for a LocalApplicationData folder that does not exist yet.
-        Directory.CreateDirectory(Path.Combine(_home, ".local", "share"));
-
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         _baseUrl = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
@@ -42,9 +35,7 @@ public sealed class ProgramActionTests : IDisposable
     public void Dispose()
     {
         _listener.Close();
-        Environment.SetEnvironmentVariable("HOME", _oldHome);
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _oldXdgData);
-        Directory.Delete(_home, true);
+        _testHome.Dispose();
     }
 
     [Fact]
@@ -55,7 +46,7 @@ public sealed class ProgramActionTests : IDisposable
         Assert.Null(await vm.ExecuteAsync());
         Assert.True(vm.IsInstalled);
         Assert.True(vm.ShowUninstall);
-        Assert.True(File.Exists(Path.Combine(_home, ".local", "share", "LandeBex", "Tools", "FurMark", "FurMark_GUI.exe")));
+        Assert.True(File.Exists(Path.Combine(_testHome.Path, ".local", "share", "LandeBex", "Tools", "FurMark", "FurMark_GUI.exe")));
 
         Assert.Null(await vm.UninstallAsync());
         Assert.False(vm.IsInstalled);

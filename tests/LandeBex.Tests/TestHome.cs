@@ -14,6 +14,8 @@ internal sealed class TestHome : IDisposable
         Path = Directory.CreateTempSubdirectory("landebex-home-").FullName;
         Environment.SetEnvironmentVariable("HOME", Path);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+        // GetFolderPath answers "" for a LocalApplicationData folder that does not exist yet.
+        Directory.CreateDirectory(System.IO.Path.Combine(Path, ".local", "share"));
     }
 
     public string Path { get; }
