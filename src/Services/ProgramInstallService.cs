@@ -180,7 +180,15 @@ namespace LandeBex.Services
         /// <summary>
         /// Windows kayıt defterindeki Kaldırma listesinde ad içeren bir giriş var mı?
         /// </summary>
-        public static bool IsUninstallEntryPresent(params string[] nameFragments)
+        public static bool IsUninstallEntryPresent(params string[] nameFragments) =>
+            FindUninstallDisplayNames(nameFragments).Any();
+
+        /// <summary>
+        /// DisplayNames in the uninstall lists that contain any of the fragments. The names are
+        /// produced lazily, so a caller that only needs the first match stops the search there; a
+        /// product listed under several keys comes back once per key.
+        /// </summary>
+        public static IEnumerable<string> FindUninstallDisplayNames(params string[] nameFragments)
         {
             // Both the native and the WOW6432Node view are searched so 32-bit and 64-bit installs
             // are found.
@@ -190,7 +198,7 @@ namespace LandeBex.Services
                 @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall"
             };
 
-            // Machine-wide entries are checked before per-user ones; the first match wins.
+            // Machine-wide entries are listed before per-user ones.
             foreach (RegistryKey baseKey in new[] { Registry.LocalMachine, Registry.CurrentUser })
             {
                 foreach (string root in roots)
@@ -214,13 +222,11 @@ namespace LandeBex.Services
                         // unrelated product whose name contains it.
                         if (nameFragments.Any(f => display.Contains(f, StringComparison.OrdinalIgnoreCase)))
                         {
-                            return true;
+                            yield return display;
                         }
                     }
                 }
             }
-
-            return false;
         }
 
         /// <summary>
