@@ -28,7 +28,13 @@ public sealed class ExplorerRestartService
             // Windows may bring the shell back by itself (AutoRestartShell); starting a second one
             // would only open a folder window, so it is started only when none came back.
             Thread.Sleep(1500);
-            if (Process.GetProcessesByName("explorer").Length > 0)
+            var restarted = Process.GetProcessesByName("explorer");
+            foreach (var process in restarted)
+            {
+                process.Dispose();
+            }
+
+            if (restarted.Length > 0)
             {
                 return true;
             }
