@@ -76,7 +76,7 @@ public sealed partial class MainWindow : Window
     }
 
     /// <summary>
-    /// Modules, tweaks and programs whose titles contain the query, in module order.
+    /// Modules (by title or subtitle), tweaks and programs whose titles contain the query, in module order.
     /// </summary>
     public static IReadOnlyList<SearchResult> Search(IEnumerable<ICategoryModule> modules, string query)
     {
@@ -89,7 +89,7 @@ public sealed partial class MainWindow : Window
         bool Matches(string? text) => text?.Contains(query.Trim(), StringComparison.CurrentCultureIgnoreCase) == true;
         foreach (var module in modules)
         {
-            if (Matches(module.NavTitle) || Matches(module.PageTitle))
+            if (Matches(module.NavTitle) || Matches(module.PageTitle) || Matches(module.PageSubtitle))
             {
                 results.Add(new SearchResult(module.NavTitle, Strings.Search_Module, module, null));
             }

@@ -7,18 +7,20 @@ using LandeBex.Resources;
 namespace LandeBex.Services;
 
 /// <summary>
-/// Crash and freeze diagnostics: reads the recent critical and error events of the System log and
-/// the minidumps to name a likely cause, and runs a short CPU / RAM stress with a look at the
-/// graphics adapter. Windows parts that cannot be read are said in the report, never thrown.
+/// Crash and freeze diagnostics: reads the recent critical and error events and display driver
+/// resets of the System log and the minidumps to name a likely cause, and runs a short CPU / RAM
+/// stress with a look at the graphics adapter. Windows parts that cannot be read are said in the
+/// report, never thrown.
 /// </summary>
 public sealed class CrashDiagnosticsService
 {
     /// <summary>
-    /// Critical (1) and error (2) events of the last 14 days (1,209,600,000 ms). The text is fixed;
+    /// Critical (1) and error (2) events of the last 14 days (1,209,600,000 ms), plus warning (3)
+    /// events with id 4101, as which Windows logs a display driver reset. The text is fixed;
     /// nothing is spliced into it.
     /// </summary>
     private const string RecentErrorsQuery =
-        "*[System[(Level=1 or Level=2) and TimeCreated[timediff(@SystemTime) <= 1209600000]]]";
+        "*[System[(Level=1 or Level=2 or (Level=3 and EventID=4101)) and TimeCreated[timediff(@SystemTime) <= 1209600000]]]";
 
     private const int DetailLines = 10;
     private const int MemoryMegabytes = 256;
@@ -154,8 +156,8 @@ public sealed class CrashDiagnosticsService
 
     /// <summary>
     /// Times a fixed piece of work alone, then again while every core runs the same work; writes
-    /// 256 MB of RAM with a pattern and reads it back; reads the graphics adapters' state. The run
-    /// takes about five seconds.
+    /// 256 MB of RAM with a pattern and reads it back; reads the graphics adapters' state, and an
+    /// adapter that reports a fault makes the run unhealthy. The run takes about five seconds.
     /// </summary>
     private static DiagnosticsReport RunQuickStress(IProgress<string> progress, CancellationToken cancellationToken)
     {
@@ -196,15 +198,16 @@ public sealed class CrashDiagnosticsService
         long memoryErrors = MemoryErrors(cancellationToken);
 
         progress.Report("GPU: bağdaştırıcı durumu okunuyor…");
-        string gpu = GpuState();
+        string gpu = GpuState(out bool gpuOk);
 
         bool memoryOk = memoryErrors == 0;
-        bool healthy = memoryOk && slowdown <= SlowdownLimit;
+        bool healthy = memoryOk && gpuOk && slowdown <= SlowdownLimit;
         return new DiagnosticsReport
         {
             StressHealthy = healthy,
             Summary = healthy ? Strings.Diag_StressOk : Strings.Diag_StressWarn,
             LikelyCause = !memoryOk ? "Bellek (RAM): yazılan desen geri okunamadı — RAM / XMP ayarlarını kontrol edin."
+                : !gpuOk ? "Ekran kartı: bağdaştırıcı durumu sorun bildiriyor — ekran kartı sürücüsünü güncelleyin / yeniden kurun."
                 : !healthy ? "Yük altında belirgin yavaşlama: ısınma veya güç sınırı (soğutma, güç planı)."
                 : "Belirgin sorun yok.",
             Details = string.Join(Environment.NewLine,
@@ -290,15 +293,21 @@ public sealed class CrashDiagnosticsService
     private static long Pattern(int chunk, int index) =>
         (long)(((ulong)chunk * ChunkLongs + (ulong)index) * 0x9E3779B97F4A7C15);
 
-    private static string GpuState()
+    /// <summary>
+    /// Each adapter's name and WMI status; <paramref name="ok"/> is false when a status was read
+    /// and is not "OK". A status that cannot be read leaves it true.
+    /// </summary>
+    private static string GpuState(out bool ok)
     {
+        ok = true;
         try
         {
             using var searcher = new ManagementObjectSearcher("SELECT Name, Status FROM Win32_VideoController");
             var adapters = searcher.Get().Cast<ManagementObject>()
-                .Select(mo => $"{mo["Name"]} — {mo["Status"]}")
+                .Select(mo => (Name: mo["Name"], Status: mo["Status"] as string))
                 .ToList();
-            return "GPU: " + (adapters.Count > 0 ? string.Join("; ", adapters) : Strings.Tools_None);
+            ok = adapters.All(a => string.IsNullOrEmpty(a.Status) || a.Status.Equals("OK", StringComparison.OrdinalIgnoreCase));
+            return "GPU: " + (adapters.Count > 0 ? string.Join("; ", adapters.Select(a => $"{a.Name} — {a.Status}")) : Strings.Tools_None);
         }
         catch (Exception)
         {

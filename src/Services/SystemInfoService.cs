@@ -195,8 +195,8 @@ public sealed class SystemInfoService
         // SMBIOS memory type codes; other codes leave the type out.
         string type = Convert.ToInt32(rows[0]["SMBIOSMemoryType"] ?? 0) switch
         {
-            20 => "DDR",
-            21 => "DDR2",
+            18 => "DDR",
+            19 => "DDR2",
             24 => "DDR3",
             26 => "DDR4",
             34 => "DDR5",

@@ -16,6 +16,7 @@ public sealed class MaintenanceTests
     {
         string root = Directory.CreateTempSubdirectory("lbx-clean-").FullName;
         string locked = Path.Combine(root, "locked.tmp");
+        string elsewhere = Directory.CreateTempSubdirectory("lbx-linked-").FullName;
         string? savedTmp = Environment.GetEnvironmentVariable("TMPDIR");
         Environment.SetEnvironmentVariable("TMPDIR", root);
         try
@@ -24,6 +25,9 @@ public sealed class MaintenanceTests
             Directory.CreateDirectory(Path.Combine(root, "sub", "deep"));
             File.WriteAllBytes(Path.Combine(root, "sub", "deep", "b.tmp"), new byte[2000]);
             File.WriteAllBytes(locked, new byte[500]);
+            // A directory link to a folder outside Temp: neither counted nor followed by the clean.
+            File.WriteAllBytes(Path.Combine(elsewhere, "kept.bin"), new byte[7000]);
+            Directory.CreateSymbolicLink(Path.Combine(root, "link"), elsewhere);
             // Root ignores permissions, but not the immutable flag: the kernel refuses the delete.
             Assert.Equal(0, Chattr("+i", locked));
             // The clean must reach only the folder made here.
@@ -38,12 +42,14 @@ public sealed class MaintenanceTests
             Assert.StartsWith(locked, Assert.Single(result.Errors));
             Assert.Single(result.Details);
             Assert.Equal([locked], Directory.GetFileSystemEntries(root));
+            Assert.True(File.Exists(Path.Combine(elsewhere, "kept.bin")));
         }
         finally
         {
             Chattr("-i", locked);
             Environment.SetEnvironmentVariable("TMPDIR", savedTmp);
             Directory.Delete(root, recursive: true);
+            Directory.Delete(elsewhere, recursive: true);
         }
     }
 

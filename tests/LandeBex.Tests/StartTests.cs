@@ -49,6 +49,7 @@ public sealed class StartTests
 
         var dns = MainWindow.Search(modules, "ağ");
         Assert.Contains(dns, r => r.Module.Id == "network" && r.TargetId is null);
+        Assert.Contains(MainWindow.Search(modules, "dns"), r => r.Module.Id == "network" && r.TargetId is null);
 
         var steam = MainWindow.Search(modules, "STEAM").Single(r => r.TargetId == "program-steam");
         Assert.Equal("gaming-platforms", steam.Module.Id);

@@ -31,6 +31,7 @@ public sealed class ChromeInstallAction : DelegatingProgramAction
     private static string[] ExeCandidates() =>
     [
         Pf("Google", "Chrome", "Application", "chrome.exe"),
-        Px86("Google", "Chrome", "Application", "chrome.exe")
+        Px86("Google", "Chrome", "Application", "chrome.exe"),
+        Lp("Google", "Chrome", "Application", "chrome.exe")
     ];
 }

@@ -28,14 +28,14 @@ public sealed class DiscordInstallAction : DelegatingProgramAction
     {
     }
 
-    /// <summary>Discord.exe of the newest app-* folder, or null when none exists.</summary>
+    /// <summary>Discord.exe of the app-* folder with the highest version, or null when none exists.</summary>
     private static string? FindExe()
     {
         var root = Lp("Discord");
         if (!Directory.Exists(root))
             return null;
         return Directory.GetDirectories(root, "app-*")
-            .OrderByDescending(d => d, StringComparer.OrdinalIgnoreCase)
+            .OrderByDescending(d => Version.TryParse(Path.GetFileName(d)["app-".Length..], out var version) ? version : null)
             .Select(d => Path.Combine(d, "Discord.exe"))
             .FirstOrDefault(File.Exists);
     }

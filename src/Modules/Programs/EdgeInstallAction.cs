@@ -22,7 +22,8 @@ public sealed class EdgeInstallAction : DelegatingProgramAction
             DownloadUrl,
             "MicrosoftEdgeEnterpriseX64.msi",
             "",
-            () => IsPresentOnDisk(ExeCandidates()) || IsUninstallPresent("Microsoft Edge"),
+            // By msedge.exe alone: the uninstall name "Microsoft Edge" also matches the WebView2 Runtime.
+            () => IsPresentOnDisk(ExeCandidates()),
             () => FirstExisting(ExeCandidates()),
             uninstallNameFragments: []))
     {
