@@ -212,10 +212,18 @@ namespace LandeBex.Controls
                 _module.History.Record("disk.cleanup", "clean", success: result.Errors.Count == 0 || result.BytesFreed > 0, detail, "Disk Temizliği");
 
                 // A rescan replaces the pre-clean sizes, so the list shows what is left, for
-                // example skipped locked files.
-                _items = await _module.Cleanup.ScanAsync(CancellationToken.None).ConfigureAwait(true);
-                RebuildItemList();
-                UpdateTotal();
+                // example skipped locked files. The clean is already recorded, so a failed rescan
+                // only adds its message to the status.
+                try
+                {
+                    _items = await _module.Cleanup.ScanAsync(CancellationToken.None).ConfigureAwait(true);
+                    RebuildItemList();
+                    UpdateTotal();
+                }
+                catch (Exception ex)
+                {
+                    StatusText.Text += " " + ex.Message;
+                }
             }
             catch (Exception ex)
             {

@@ -49,10 +49,13 @@ public sealed partial class OemDestekPanelControl : UserControl
         WhatsAppButton.Content = "WhatsApp ile İletişime Geç";
         try
         {
-            // The branding is written automatically on first load when it is not already present.
-            // Failures are swallowed so the panel still loads.
+            // The branding is written automatically on first load when it is not already present,
+            // and recorded like the button's write. Failures are swallowed so the panel still loads.
             if (!_oemTweak.ReadIsEnabled())
+            {
                 _oemTweak.Apply(true);
+                AppServices.History.Record(_oemTweak.Id, "toggle-on", true, null, _oemTweak.Title);
+            }
         }
         catch
         {

@@ -167,6 +167,14 @@ public sealed partial class ProgramCardControl : UserControl
             XamlRoot = this.XamlRoot,
         };
 
-        await dialog.ShowAsync();
+        try
+        {
+            await dialog.ShowAsync();
+        }
+        catch (System.Runtime.InteropServices.COMException)
+        {
+            // Only one dialog may be open at a time: while another is shown, this message is
+            // dropped rather than let the exception end the app.
+        }
     }
 }

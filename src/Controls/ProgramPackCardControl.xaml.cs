@@ -122,6 +122,14 @@ public sealed partial class ProgramPackCardControl : UserControl
             XamlRoot = this.XamlRoot,
         };
 
-        await dialog.ShowAsync();
+        try
+        {
+            await dialog.ShowAsync();
+        }
+        catch (System.Runtime.InteropServices.COMException)
+        {
+            // Only one dialog may be open at a time: while another is shown, this message is
+            // dropped rather than let the exception end the app.
+        }
     }
 }

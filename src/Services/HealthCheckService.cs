@@ -387,8 +387,13 @@ public sealed class HealthCheckService
                 return Item("secureboot", "Secure Boot", Unreadable, HealthStatus.Unknown);
             }
 
-            // Waits at most 8 seconds so a stuck PowerShell cannot hold the scan indefinitely.
-            p.WaitForExit(8000);
+            // Waits at most 8 seconds so a stuck PowerShell cannot hold the scan indefinitely; a
+            // PowerShell still running then is ended.
+            if (!p.WaitForExit(8000))
+            {
+                p.Kill(entireProcessTree: true);
+                return Item("secureboot", "Secure Boot", Unreadable, HealthStatus.Unknown);
+            }
             return p.ExitCode switch
             {
                 0 => Item("secureboot", "Secure Boot", "Açık", HealthStatus.Ok),

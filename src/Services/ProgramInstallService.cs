@@ -273,6 +273,8 @@ namespace LandeBex.Services
                     || arguments.Contains("/X", StringComparison.OrdinalIgnoreCase)
                     || arguments.Contains("/x", StringComparison.OrdinalIgnoreCase))
                 {
+                    // Many entries give /I (install or repair) for the product; removal needs /X.
+                    arguments = System.Text.RegularExpressions.Regex.Replace(arguments, @"(?i)/I(?=\s*\{)", "/X");
                     if (!arguments.Contains("/qn", StringComparison.OrdinalIgnoreCase))
                     {
                         arguments += " /qn /norestart";
@@ -361,8 +363,14 @@ namespace LandeBex.Services
                 }
             }
 
-            // Unquoted paths split on the first space, so "C:\Program Files\x.exe /S" yields
-            // "C:\Program" as the file.
+            // An unquoted path runs up to its ".exe", so "C:\Program Files\x.exe /S" yields
+            // "C:\Program Files\x.exe"; without one the command splits on the first space.
+            int exe = command.IndexOf(".exe", StringComparison.OrdinalIgnoreCase);
+            if (exe > 0)
+            {
+                return (command[..(exe + 4)], command[(exe + 4)..].Trim());
+            }
+
             string[] split = command.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             // An all-blank command gives an empty array and split[1] would throw; callers pass
             // only non-blank strings.

@@ -443,14 +443,15 @@ public sealed class OverviewPrepPackViewModel
         CancellationToken cancellationToken)
     {
         // The driver action is always run, even when something is already installed. Any other
-        // program that is already present counts as Succeeded, so it is added to the undo set.
+        // program that is already present counts as Skipped, so undo never removes software the
+        // user had before.
         if (action.IsInstalled() && action.Id != "program-nvidia-driver")
         {
             item.ResultLabel = "Zaten kurulu";
             // Moves the bar to the end of this step's slice (stepIndex − 1 completed plus 100%),
             // so a skipped install does not leave the bar behind.
             ReportOverall(stepIndex - 1, stepCount, 100, "Zaten kurulu");
-            return PrepStepState.Succeeded;
+            return PrepStepState.Skipped;
         }
 
         var progress = new Progress<ProgramInstallProgress>(p =>

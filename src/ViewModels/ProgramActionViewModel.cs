@@ -240,7 +240,9 @@ public sealed class ProgramActionViewModel
             }
             else
             {
-                progress.Report(new ProgramInstallProgress("Kaldırılıyor…", 30));
+                // Applied directly: a report from the UI thread would be queued and shown after
+                // RefreshState below.
+                ApplyProgress(new ProgramInstallProgress("Kaldırılıyor…", 30));
                 bool silentOk = await AppServices.ProgramInstaller
                     .TrySilentUninstallAsync(_cts.Token, Title).ConfigureAwait(true);
                 string launchPath = _action.GetLaunchPath();
@@ -273,7 +275,7 @@ public sealed class ProgramActionViewModel
                         "Kaldırma başarısız veya desteklenmiyor.");
                 }
 
-                progress.Report(new ProgramInstallProgress("Kaldırıldı", 100));
+                ApplyProgress(new ProgramInstallProgress("Kaldırıldı", 100));
             }
 
             IsBusy = false;

@@ -48,6 +48,7 @@ public sealed class ProgramPackViewModel
         int installed = _pack.CountInstalled();
         StatusLabel = $"{installed}/{_pack.ItemCount} kurulu";
         ButtonLabel = "Paketi kur";
+        UndoButtonLabel = "Paketi geri al";
         ShowUndo = installed > 0;
         ShowProgress = false;
         ProgressPercent = 0;

@@ -47,6 +47,7 @@ public sealed class AssetTests
     public void IconPackDeploysItsIconsAndRestoringRemovesTheOverrides()
     {
         const string thisPc = @"Software\Microsoft\Windows\CurrentVersion\Explorer\CLSID\{20D04FE0-3AEA-1069-A2D8-08002B30309D}\DefaultIcon";
+        const string shellIcons = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Shell Icons";
         using var home = new TestHome();
         try
         {
@@ -55,17 +56,22 @@ public sealed class AssetTests
             var deployed = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Icons");
             Assert.Equal(16, Directory.GetFiles(deployed, "*.ico").Length);
             Assert.Equal(Path.Combine(deployed, "BuBilgisayar.ico"), AppServices.Registry.ReadString(RegistryHive.CurrentUser, thisPc, "").Value);
+            // The machine-wide override goes to the Recycle Bin's shell icons (31 empty, 32 full),
+            // not to the generic file icons 0 and 1.
+            Assert.Equal(Path.Combine(deployed, "GeriDonusum-Bos.ico"), AppServices.Registry.ReadString(RegistryHive.LocalMachine, shellIcons, "31").Value);
+            Assert.True(AppServices.Registry.ReadString(RegistryHive.LocalMachine, shellIcons, "0").ValueMissing);
             Assert.True(pack.IsEnabled);
 
             Assert.Null(pack.RestoreDefault());
             Assert.True(AppServices.Registry.ReadString(RegistryHive.CurrentUser, thisPc, "").ValueMissing);
+            Assert.True(AppServices.Registry.ReadString(RegistryHive.LocalMachine, shellIcons, "32").ValueMissing);
             Assert.False(pack.IsEnabled);
         }
         finally
         {
             AppServices.Registry.DeleteSubKeyTree(RegistryHive.CurrentUser, @"Software\Microsoft\Windows\CurrentVersion\Explorer");
             AppServices.Registry.DeleteSubKeyTree(RegistryHive.CurrentUser, @"Software\Classes\CLSID");
-            AppServices.Registry.DeleteSubKeyTree(RegistryHive.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Shell Icons");
+            AppServices.Registry.DeleteSubKeyTree(RegistryHive.LocalMachine, shellIcons);
         }
     }
 
@@ -78,7 +84,7 @@ public sealed class AssetTests
             var share = Tweak("network", "network.share-context-menu");
             Assert.Null(share.Toggle(true));
             var script = Path.Combine(AppContext.BaseDirectory, "Assets", "Scripts", "Share-Folder.ps1");
-            Assert.Contains($"-File \"{script}\" \"%1\"", AppServices.Registry.ReadString(RegistryHive.CurrentUser, command, "").Value);
+            Assert.Contains($"-File \"{script}\" \"%1\\.\"", AppServices.Registry.ReadString(RegistryHive.CurrentUser, command, "").Value);
             Assert.True(share.IsEnabled);
 
             Assert.Null(share.Toggle(false));

@@ -49,7 +49,10 @@ public sealed class CoreJobsTests
         const string advertising = @"Software\Microsoft\Windows\CurrentVersion\AdvertisingInfo";
         try
         {
+            // Reading the page's states leaves desktop items that the user hid on purpose hidden.
+            AppServices.Registry.WriteDword(RegistryHive.CurrentUser, advanced, "HideIcons", 1);
             var extensions = Tweak("desktop-appearance", "desktop.show-file-extensions");
+            Assert.Equal(1, AppServices.Registry.ReadDword(RegistryHive.CurrentUser, advanced, "HideIcons").Value);
             Assert.False(extensions.IsEnabled);
             Assert.Null(extensions.Toggle(true));
             Assert.Equal(0, AppServices.Registry.ReadDword(RegistryHive.CurrentUser, advanced, "HideFileExt").Value);

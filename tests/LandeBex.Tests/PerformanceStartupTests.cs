@@ -14,6 +14,7 @@ public sealed class PerformanceStartupTests
     private const string GameBar = @"Software\Microsoft\GameBar";
     private const string RunKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
     private const string Approved = Explorer + @"\StartupApproved";
+    private const string ChromeEntry = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\Google Chrome";
 
     [Fact]
     public void PerformanceTweaks_ToggleAndRestoreThroughModule()
@@ -109,6 +110,11 @@ public sealed class PerformanceStartupTests
     [Fact]
     public async Task PrepPack_DesktopPerfStartup_AppliesAndUndoes()
     {
+        using var home = new TestHome();
+        // Chrome is installed before the run, so undo must leave it: its uninstaller would leave a mark.
+        string mark = Path.Combine(home.Path, "removed");
+        Reg.WriteString(RegistryHive.LocalMachine, ChromeEntry, "DisplayName", "Google Chrome");
+        Reg.WriteString(RegistryHive.LocalMachine, ChromeEntry, "UninstallString", TestHome.Script(Path.Combine(home.Path, "uninstall"), $"touch '{mark}'"));
         try
         {
             Reg.WriteString(RegistryHive.CurrentUser, RunKey, "TestApp", @"C:\Test\app.exe");
@@ -122,11 +128,11 @@ public sealed class PerformanceStartupTests
             var prep = new OverviewPrepPackViewModel((OverviewModule)AppServices.Categories.GetById("overview")!);
             foreach (var item in prep.Checklist)
             {
-                item.IsChecked = item.Id is "desktop" or "perf" or "startup";
+                item.IsChecked = item.Id is "desktop" or "perf" or "startup" or "program-chrome";
             }
 
             Assert.Null(await prep.RunAsync());
-            Assert.All(prep.Checklist.Where(i => i.IsChecked), i => Assert.Equal(PrepStepState.Succeeded, i.State));
+            Assert.All(prep.Checklist.Where(i => i.IsChecked && i.Id != "program-chrome"), i => Assert.Equal(PrepStepState.Succeeded, i.State));
             Assert.Equal(0, Dword(Explorer + @"\Advanced", "HideFileExt"));
             Assert.Equal(0, Dword(Explorer + @"\Advanced", "TaskbarAl"));
             Assert.Equal(2, Dword(Explorer + @"\VisualEffects", "VisualFXSetting"));
@@ -146,6 +152,7 @@ public sealed class PerformanceStartupTests
             Assert.Equal(0, Dword(Explorer + @"\VisualEffects", "VisualFXSetting"));
             Assert.Equal(1, Dword(GameBar, "AutoGameModeEnabled"));
             Assert.Equal(2, ApprovedFirstByte(RegistryHive.CurrentUser, "Run", "TestApp"));
+            Assert.False(File.Exists(mark));
         }
         finally
         {
@@ -171,5 +178,6 @@ public sealed class PerformanceStartupTests
 
         Reg.DeleteSubKeyTree(RegistryHive.LocalMachine, RunKey);
         Reg.DeleteSubKeyTree(RegistryHive.LocalMachine, Approved);
+        Reg.DeleteSubKeyTree(RegistryHive.LocalMachine, ChromeEntry);
     }
 }

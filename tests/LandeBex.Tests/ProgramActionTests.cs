@@ -53,6 +53,26 @@ public sealed class ProgramActionTests : IDisposable
     }
 
     [Fact]
+    public async Task SilentUninstallRunsAnUnquotedPathWithSpacesAndRemovesAnMsiProduct()
+    {
+        // An unquoted path under a folder with spaces, and the /I switch that MSI entries often give.
+        string log = Path.Combine(_testHome.Path, "args.txt");
+        string exe = TestHome.Script(Path.Combine(_testHome.Path, "Program Files", "Windows Installer", "msiexec.exe"), $"echo \"$@\" > '{log}'");
+        const string entry = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\TestApp";
+        AppServices.Registry.WriteString(Microsoft.Win32.RegistryHive.LocalMachine, entry, "DisplayName", "Test App");
+        AppServices.Registry.WriteString(Microsoft.Win32.RegistryHive.LocalMachine, entry, "UninstallString", exe + " /I{1234}");
+        try
+        {
+            Assert.True(await AppServices.ProgramInstaller.TrySilentUninstallAsync(CancellationToken.None, "Test App"));
+            Assert.Equal("/X{1234} /qn /norestart", File.ReadAllText(log).Trim());
+        }
+        finally
+        {
+            AppServices.Registry.DeleteSubKeyTree(Microsoft.Win32.RegistryHive.LocalMachine, entry);
+        }
+    }
+
+    [Fact]
     public async Task MissingLocalKitsAreReportedAndNothingIsInstalled()
     {
         var modules = AppServices.Categories.GetAll();

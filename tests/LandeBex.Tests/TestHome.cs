@@ -20,6 +20,15 @@ internal sealed class TestHome : IDisposable
 
     public string Path { get; }
 
+    /// <summary>Writes an executable shell script that stands in for a program the code starts.</summary>
+    public static string Script(string path, string body)
+    {
+        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path)!);
+        File.WriteAllText(path, "#!/bin/sh\n" + body + "\n");
+        File.SetUnixFileMode(path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        return path;
+    }
+
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("HOME", _oldHome);

@@ -45,9 +45,8 @@ internal sealed class DesktopIconsTweak : TweakBase
 
     public override bool ReadIsEnabled()
     {
-        // ReadIsEnabled writes to the registry here: every state read also resets HideIcons and
-        // the Desktop bag flag.
-        EnsureHideIconsOff();
+        // A state read only reads: HideIcons and the Desktop bag flag are reset by Apply and
+        // RestoreDefault alone.
         foreach (var (subKey, _) in SystemDesktopIcons)
         {
             var reading = Registry.ReadDword(

@@ -330,11 +330,11 @@ internal sealed class ModernDesktopIconPackTweak : TweakBase
         Registry.WriteString(RegistryHive.CurrentUser, classesKey, "empty", emptyPath);
         Registry.WriteString(RegistryHive.CurrentUser, classesKey, "full", fullPath);
 
-        // Under this key, value "0" takes the empty icon path and value "1" takes the full icon
-        // path.
+        // Under this key, value "31" (the empty Recycle Bin) takes the empty icon path and value
+        // "32" (the full Recycle Bin) takes the full icon path.
         const string shellIcons = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Shell Icons";
-        Registry.WriteString(RegistryHive.LocalMachine, shellIcons, "0", emptyPath);
-        Registry.WriteString(RegistryHive.LocalMachine, shellIcons, "1", fullPath);
+        Registry.WriteString(RegistryHive.LocalMachine, shellIcons, "31", emptyPath);
+        Registry.WriteString(RegistryHive.LocalMachine, shellIcons, "32", fullPath);
     }
 
     /// <summary>
@@ -353,7 +353,7 @@ internal sealed class ModernDesktopIconPackTweak : TweakBase
         }
 
         const string shellIcons = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Shell Icons";
-        Registry.DeleteValue(RegistryHive.LocalMachine, shellIcons, "0");
-        Registry.DeleteValue(RegistryHive.LocalMachine, shellIcons, "1");
+        Registry.DeleteValue(RegistryHive.LocalMachine, shellIcons, "31");
+        Registry.DeleteValue(RegistryHive.LocalMachine, shellIcons, "32");
     }
 }

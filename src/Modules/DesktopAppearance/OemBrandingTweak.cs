@@ -81,8 +81,13 @@ internal sealed class OemBrandingTweak : TweakBase
         ClearOem(OemInfoPath);
         ClearOem(OemInfoPathWow);
         // Disabling rebuilds SystemManufacturer and SystemProductName from the baseboard instead
-        // of deleting them.
+        // of deleting them; where the baseboard gives no product, the branding text is deleted.
         RestoreSystemManufacturerFromSmbios();
+        if (Registry.ReadString(RegistryHive.LocalMachine, SystemInfoPath, "SystemProductName").Value
+            == "Bu sistem SELLETIX tarafından özelleştirilmiş ve optimize edilmiştir.")
+        {
+            Registry.DeleteValue(RegistryHive.LocalMachine, SystemInfoPath, "SystemProductName");
+        }
     }
 
     private void WriteOem(string oemPath)
@@ -129,12 +134,15 @@ internal sealed class OemBrandingTweak : TweakBase
 
                 Registry.WriteString(RegistryHive.LocalMachine, SystemInfoPath,
                     "SystemManufacturer", maker);
-                // With no productName given, the baseboard Product is used, and the fixed literal
-                // is used only if that query returns null.
+                // With no productName given, the baseboard Product is used; if that query returns
+                // null, SystemProductName is left for Apply to clear.
                 if (productName is null)
                 {
-                    Registry.WriteString(RegistryHive.LocalMachine, SystemInfoPath,
-                        "SystemProductName", QueryBaseBoardProduct() ?? "MS-7E24");
+                    if (QueryBaseBoardProduct() is { } product)
+                    {
+                        Registry.WriteString(RegistryHive.LocalMachine, SystemInfoPath,
+                            "SystemProductName", product);
+                    }
                 }
                 else
                 {

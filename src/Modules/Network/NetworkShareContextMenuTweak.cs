@@ -55,8 +55,9 @@ internal sealed class NetworkShareContextMenuTweak : TweakBase
                 throw new FileNotFoundException("Paylaşım betiği bulunamadı (Assets\\Scripts\\Share-Folder.ps1).", scriptPath);
 
             // %1 is replaced by Explorer with the clicked folder path; the quotes keep paths with
-            // spaces as one argument.
-            var command = $"powershell.exe -NoProfile -ExecutionPolicy Bypass -WindowStyle Hidden -File \"{scriptPath}\" \"%1\"";
+            // spaces as one argument, and the trailing \. keeps a drive root's backslash (C:\)
+            // from escaping the closing quote.
+            var command = $"powershell.exe -NoProfile -ExecutionPolicy Bypass -WindowStyle Hidden -File \"{scriptPath}\" \"%1\\.\"";
             Registry.WriteString(RegistryHive.CurrentUser, DirectoryShell, "", MenuText);
             Registry.WriteString(RegistryHive.CurrentUser, DirectoryShell, "Icon", "imageres.dll,-1001");
             // Single keeps the command to one folder per invocation, matching the single %1

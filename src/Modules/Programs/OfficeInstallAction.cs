@@ -77,10 +77,10 @@ public sealed class OfficeInstallAction : IProgramAction
             {
                 throw;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 throw new DirectoryNotFoundException(
-                    @"Office kurulum kiti bulunamadı. Beklenen: portable klasörde packages\Office-Volume (opsiyonel yan paket).");
+                    @"Office kurulum kiti bulunamadı. Beklenen: portable klasörde packages\Office-Volume (opsiyonel yan paket). " + ex.Message, ex);
             }
         }
 

@@ -27,11 +27,11 @@ public sealed class WubInstallAction : IProgramAction
     public string IconGlyph => "\uE895";
 
     /// <summary>
-    /// Detection is file-only: either copy in the tools directory or the kit itself counts as
-    /// installed.
+    /// Detection is file-only: only a copy in the tools directory counts as installed, so install
+    /// copies the kit there first.
     /// </summary>
     public bool IsInstalled() =>
-        ProgramInstallService.FileExistsAny(ExeCandidates());
+        ProgramInstallService.FileExistsAny(ExeCandidates()[..2]);
 
     public string? GetLaunchPath() => ProgramInstallService.FirstExisting(ExeCandidates());
 
@@ -65,8 +65,7 @@ public sealed class WubInstallAction : IProgramAction
         }, cancellationToken).ConfigureAwait(false);
 
         progress.Report(new ProgramInstallProgress("Kuruluyor…", 80));
-        // Because ExeCandidates also lists the kit paths, this check passes whenever the kit
-        // executable exists.
+        // The check passes only when an executable was copied into the tools directory.
         if (!IsInstalled())
             throw new InvalidOperationException("Kurulum bitti ama program bulunamadı.");
 
