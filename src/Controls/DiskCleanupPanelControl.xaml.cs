@@ -2,11 +2,6 @@ using LandeBex.Modules.DiskCleanup;
 using LandeBex.Services;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace LandeBex.Controls
 {

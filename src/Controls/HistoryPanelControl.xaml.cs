@@ -1,6 +1,5 @@
 using LandeBex.Core;
 using LandeBex.Modules.History;
-using LandeBex.Services;
 using Microsoft.UI;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

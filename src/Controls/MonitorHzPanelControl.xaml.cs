@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using LandeBex.Services;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

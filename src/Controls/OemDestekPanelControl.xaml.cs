@@ -1,4 +1,3 @@
-using System;
 using LandeBex.Modules.DesktopAppearance;
 using LandeBex.Services;
 using Microsoft.UI.Text;

@@ -1,4 +1,3 @@
-using System.Threading.Tasks;
 using LandeBex.Resources;
 using LandeBex.ViewModels;
 using Microsoft.UI;

@@ -1,5 +1,3 @@
-using LandeBex.Core;
-
 namespace LandeBex.Services;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using LandeBex.ViewModels;
-
 namespace LandeBex.Services;
 
 /// <summary>

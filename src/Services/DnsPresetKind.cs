@@ -1,5 +1,3 @@
-using System.Net.NetworkInformation;
-
 namespace LandeBex.Services;
 
 /// <summary>Presets de DNS disponibles.</summary>

@@ -1,6 +1,4 @@
 using System.Management;
-using System.IO;
-using System.Linq;
 using System.Net.NetworkInformation;
 using System.ServiceProcess;
 

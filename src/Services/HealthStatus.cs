@@ -1,6 +1,3 @@
-using System.Management;
-using System.ServiceProcess;
-
 namespace LandeBex.Services;
 
 /// <summary>

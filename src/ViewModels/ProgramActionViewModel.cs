@@ -1,4 +1,3 @@
-using System.Net.Http;
 using LandeBex.Core;
 using LandeBex.Services;
 

@@ -1,7 +1,5 @@
 using LandeBex.Core;
-using LandeBex.Modules.Network;
 using LandeBex.Services;
-using LandeBex.UI.Pages;
 
 namespace LandeBex.Modules.DesktopAppearance;
 

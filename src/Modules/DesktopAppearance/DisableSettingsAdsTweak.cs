@@ -1,4 +1,3 @@
-using LandeBex.Core;
 using LandeBex.Services;
 
 namespace LandeBex.Modules.DesktopAppearance;

@@ -1,7 +1,6 @@
 using LandeBex.Core;
 using LandeBex.Modules.Programs;
 using LandeBex.Services;
-using LandeBex.UI.Pages;
 
 namespace LandeBex.Modules.GamingPlatforms;
 

@@ -1,6 +1,5 @@
 using LandeBex.Core;
 using LandeBex.Services;
-using LandeBex.UI.Pages;
 
 namespace LandeBex.Modules.Health;
 

@@ -1,5 +1,4 @@
 using LandeBex.Core;
-using LandeBex.UI.Pages;
 
 namespace LandeBex.Modules.History;
 

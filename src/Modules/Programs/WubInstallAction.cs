@@ -1,4 +1,3 @@
-using System.IO;
 using LandeBex.Core;
 using LandeBex.Services;
 
