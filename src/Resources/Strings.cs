@@ -404,7 +404,7 @@ public static class Strings
     /// <summary>
     /// The path is shown with single backslashes; the doubling is only C# escaping.
     /// </summary>
-    public const string Program_Error_PackageMissing = "Yerel kurulum paketi bulunamadı. Beklenen: Downloads\\Hard Disk Sentinel Pro 6.20\\Hard Disk Sentinel Pro 6.20.exe";
+    public const string Program_Error_HdSentinelPackageMissing = "Yerel kurulum paketi bulunamadı. Beklenen: Downloads\\Hard Disk Sentinel Pro 6.20\\Hard Disk Sentinel Pro 6.20.exe";
     public const string Program_Error_OfficePackageMissing = "Office kurulum kiti bulunamadı. Beklenen: portable klasörde packages\\Office-Volume (opsiyonel yan paket).";
     public const string Program_Error_WubPackageMissing = "WUB kiti bulunamadı. Beklenen: D:\\Prog\\Wub\\Wub\\Wub_x64.exe";
     public const string Program_Error_Admin = "Kurulum için yönetici yetkisi gerekir. Uygulamayı yönetici olarak çalıştırın.";

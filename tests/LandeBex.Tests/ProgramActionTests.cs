@@ -90,7 +90,7 @@ public sealed class ProgramActionTests : IDisposable
 
         // The Hard Disk Sentinel package is looked up in the (empty) Downloads folder.
         var hdsRow = new ProgramActionViewModel(new HardDiskSentinelInstallAction(AppServices.ProgramInstaller));
-        Assert.Equal(Strings.Program_Error_PackageMissing, await hdsRow.ExecuteAsync());
+        Assert.Equal(Strings.Program_Error_HdSentinelPackageMissing, await hdsRow.ExecuteAsync());
     }
 
     [Fact]

@@ -104,10 +104,10 @@ internal sealed class DisableFeedbackRequestsTweak : TweakBase
     public override bool ReadIsEnabled()
     {
         // A missing value falls back to 1, so a fresh profile reads as not disabled.
-        var period = Registry.ReadDword(RegistryHive.CurrentUser, @"SOFTWARE\Microsoft\Siuf\Rules", "NumberOfSIUFInPeriod", 1);
+        var siufCount = Registry.ReadDword(RegistryHive.CurrentUser, @"SOFTWARE\Microsoft\Siuf\Rules", "NumberOfSIUFInPeriod", 1);
         // Counts as on only when the read succeeded, the value exists and it is exactly 0; a
         // failed read reports off.
-        return period.Success && !period.ValueMissing && period.Value == 0;
+        return siufCount.Success && !siufCount.ValueMissing && siufCount.Value == 0;
     }
 
     public override void Apply(bool enabled)

@@ -28,13 +28,13 @@ internal sealed class ClassicContextMenuTweak : TweakBase
 
     public override bool ReadIsEnabled()
     {
-        const string clsidPath =
+        const string inprocPath =
             @"Software\Classes\CLSID\{86ca1aa0-34aa-4e46-b21e-2fe724986be0}\InprocServer32";
         try
         {
             // Reads HKCU directly instead of going through the registry service, and any exception
             // counts as disabled.
-            using var subKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(clsidPath);
+            using var subKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(inprocPath);
             if (subKey is null)
             {
                 return false;

@@ -16,7 +16,7 @@ internal sealed class DesktopIconsTweak : TweakBase
     /// The GUIDs are the value names under NewStartPanel; a value of 1 hides the icon and 0 or a
     /// missing value shows it.
     /// </summary>
-    private static readonly (string SubKey, string Label)[] SystemDesktopIcons =
+    private static readonly (string ValueName, string Label)[] SystemDesktopIcons =
     {
         ("{20D04FE0-3AEA-1069-A2D8-08002B30309D}", "This PC"),
         ("{645FF040-5081-101B-9F08-00AA002F954E}", "Recycle Bin"),
@@ -47,12 +47,12 @@ internal sealed class DesktopIconsTweak : TweakBase
     {
         // A state read only reads: HideIcons and the Desktop bag flag are reset by Apply and
         // RestoreDefault alone.
-        foreach (var (subKey, _) in SystemDesktopIcons)
+        foreach (var (valueName, _) in SystemDesktopIcons)
         {
             var reading = Registry.ReadDword(
                 RegistryHive.CurrentUser,
                 HideDesktopIconsNewStartPanel,
-                subKey,
+                valueName,
                 defaultValue: 0);
             // Missing values count as visible; any nonzero value on any of the four icons makes
             // the whole tweak read as disabled.
@@ -69,12 +69,12 @@ internal sealed class DesktopIconsTweak : TweakBase
     {
         EnsureHideIconsOff();
         // All four icons are always set together; there is no way to toggle a single icon.
-        foreach (var (subKey, _) in SystemDesktopIcons)
+        foreach (var (valueName, _) in SystemDesktopIcons)
         {
             Registry.WriteDword(
                 RegistryHive.CurrentUser,
                 HideDesktopIconsNewStartPanel,
-                subKey,
+                valueName,
                 enabled ? 0 : 1);
         }
 
@@ -84,12 +84,12 @@ internal sealed class DesktopIconsTweak : TweakBase
     public override void RestoreDefault()
     {
         EnsureHideIconsOff();
-        foreach (var (subKey, _) in SystemDesktopIcons)
+        foreach (var (valueName, _) in SystemDesktopIcons)
         {
             Registry.WriteDword(
                 RegistryHive.CurrentUser,
                 HideDesktopIconsNewStartPanel,
-                subKey,
+                valueName,
                 0);
         }
 

@@ -35,30 +35,30 @@ internal sealed class OemBrandingTweak : TweakBase
     /// </summary>
     public override bool ReadIsEnabled()
     {
-        var m = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "Model");
-        var p = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "SupportPhone");
-        var w = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "SupportURL");
-        var prod = Registry.ReadString(RegistryHive.LocalMachine, SystemInfoPath, "SystemProductName");
-        var manu = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "Manufacturer");
+        var model = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "Model");
+        var phone = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "SupportPhone");
+        var supportUrl = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "SupportURL");
+        var product = Registry.ReadString(RegistryHive.LocalMachine, SystemInfoPath, "SystemProductName");
+        var manufacturer = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "Manufacturer");
         var hours = Registry.ReadString(RegistryHive.LocalMachine, OemInfoPath, "SupportHours");
 
-        bool manuOk = manu.Success && !manu.ValueMissing
-            && string.Equals(manu.Value, "Bu sistem SELLETIX tarafından özelleştirilmiş ve optimize edilmiştir.", StringComparison.Ordinal);
-        bool modelOk = m.Success && !m.ValueMissing
-            && string.Equals(m.Value, "Bu sistem SELLETIX tarafından özelleştirilmiş ve optimize edilmiştir.", StringComparison.Ordinal);
-        bool productOk = prod.Success && !prod.ValueMissing
-            && string.Equals(prod.Value, "Bu sistem SELLETIX tarafından özelleştirilmiş ve optimize edilmiştir.", StringComparison.Ordinal);
-        bool phoneOk = p.Success && !p.ValueMissing
-            && string.Equals(p.Value, "+90 555 000 00 00 (Deniz KAYA)", StringComparison.Ordinal);
-        bool urlOk = w.Success && !w.ValueMissing
-            && string.Equals(w.Value, "https://wa.me/905550000000", StringComparison.Ordinal);
+        bool manufacturerOk = manufacturer.Success && !manufacturer.ValueMissing
+            && string.Equals(manufacturer.Value, "Bu sistem SELLETIX tarafından özelleştirilmiş ve optimize edilmiştir.", StringComparison.Ordinal);
+        bool modelOk = model.Success && !model.ValueMissing
+            && string.Equals(model.Value, "Bu sistem SELLETIX tarafından özelleştirilmiş ve optimize edilmiştir.", StringComparison.Ordinal);
+        bool productOk = product.Success && !product.ValueMissing
+            && string.Equals(product.Value, "Bu sistem SELLETIX tarafından özelleştirilmiş ve optimize edilmiştir.", StringComparison.Ordinal);
+        bool phoneOk = phone.Success && !phone.ValueMissing
+            && string.Equals(phone.Value, "+90 555 000 00 00 (Deniz KAYA)", StringComparison.Ordinal);
+        bool urlOk = supportUrl.Success && !supportUrl.ValueMissing
+            && string.Equals(supportUrl.Value, "https://wa.me/905550000000", StringComparison.Ordinal);
         bool hoursClear = !hours.Success || hours.ValueMissing ||
                           string.IsNullOrWhiteSpace(hours.Value);
 
-        // The null-forgiving operator is reached only after manuOk, which already requires a
-        // present value.
-        return manuOk && modelOk && productOk && phoneOk && urlOk && hoursClear
-            && !manu.Value!.Contains("Optimizer", StringComparison.OrdinalIgnoreCase);
+        // The null-forgiving operator is reached only after manufacturerOk, which already requires
+        // a present value.
+        return manufacturerOk && modelOk && productOk && phoneOk && urlOk && hoursClear
+            && !manufacturer.Value!.Contains("Optimizer", StringComparison.OrdinalIgnoreCase);
     }
 
     public override void Apply(bool enabled)

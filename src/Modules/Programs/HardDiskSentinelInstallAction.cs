@@ -41,7 +41,7 @@ public sealed class HardDiskSentinelInstallAction : IProgramAction
         }
 
         if (!File.Exists(PackagePath))
-            throw new FileNotFoundException(Strings.Program_Error_PackageMissing, PackagePath);
+            throw new FileNotFoundException(Strings.Program_Error_HdSentinelPackageMissing, PackagePath);
 
         progress.Report(new ProgramInstallProgress(Strings.Program_Status_Installing, 50));
         // The package is an Inno Setup installer.

@@ -66,8 +66,8 @@ public sealed class NvidiaDriverInstallAction : IProgramAction
             }
 
             progress.Report(new ProgramInstallProgress("Kuruluyor…", 88));
-            var silent = await TrySilentInstallAsync(setupPath, cancellationToken).ConfigureAwait(false);
-            if (silent is 0 or 1)
+            var silentExitCode = await TrySilentInstallAsync(setupPath, cancellationToken).ConfigureAwait(false);
+            if (silentExitCode is 0 or 1)
             {
                 _installer.TryDelete(setupPath);
                 progress.Report(new ProgramInstallProgress("Kurulum tamamlandı", 100));

@@ -143,11 +143,11 @@ public sealed class SimpleSilentInstallAction : IProgramAction
             }
             else if (string.IsNullOrWhiteSpace(_silentArgs))
             {
-                var tools = GuessToolsDestination();
-                if (tools != null)
+                var toolsCopyPath = GuessToolsDestination();
+                if (toolsCopyPath != null)
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(tools)!);
-                    File.Copy(setup, tools, overwrite: true);
+                    Directory.CreateDirectory(Path.GetDirectoryName(toolsCopyPath)!);
+                    File.Copy(setup, toolsCopyPath, overwrite: true);
                     exit = 0;
                 }
                 else

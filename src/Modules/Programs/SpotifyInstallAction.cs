@@ -65,10 +65,10 @@ public sealed class SpotifyInstallAction : IProgramAction
 
                 if (!installed)
                 {
-                    var gameDir = _installer.GetToolsDirectory("Spotify");
+                    var toolsDir = _installer.GetToolsDirectory("Spotify");
                     exit = await _installer.RunProcessAsync(
                         setupPath,
-                        $"/extract \"{gameDir}\"",
+                        $"/extract \"{toolsDir}\"",
                         cancellationToken).ConfigureAwait(false);
                     // The unpacked fallback has no file wait, only a short delay, and the final
                     // check below decides the result.
@@ -145,13 +145,13 @@ public sealed class SpotifyInstallAction : IProgramAction
     {
         // Candidates cover both per-user install folders and the extracted copy in the tools
         // folder, with both letter cases of the exe name.
-        var gameDir = _installer.GetToolsDirectory("Spotify");
+        var toolsDir = _installer.GetToolsDirectory("Spotify");
         return new[]
         {
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Spotify", "Spotify.exe"),
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Spotify", "Spotify.exe"),
-            Path.Combine(gameDir, "Spotify.exe"),
-            Path.Combine(gameDir, "spotify.exe"),
+            Path.Combine(toolsDir, "Spotify.exe"),
+            Path.Combine(toolsDir, "spotify.exe"),
         };
     }
 }
