@@ -1,7 +1,7 @@
 namespace LandeBex.Services;
 
 /// <summary>
-/// Tipos de limpieza de espacio: temporales, prefetch, caché, etc.
+/// Kinds of disk space cleanup: temporary files, Prefetch, caches and so on.
 /// </summary>
 public enum DiskCleanupKind
 {

@@ -1,6 +1,6 @@
 namespace LandeBex.Services;
 
-/// <summary>Presets de DNS disponibles.</summary>
+/// <summary>The available DNS presets.</summary>
 public enum DnsPresetKind
 {
     /// <summary>

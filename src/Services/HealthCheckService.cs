@@ -4,7 +4,7 @@ using System.ServiceProcess;
 
 namespace LandeBex.Services;
 
-/// <summary>Sopada bir kez okunan sağlık göstergeleri – okuyamıyorsa kendini bildirir.</summary>
+/// <summary>Bir kez okunan sağlık göstergeleri – okuyamıyorsa kendini bildirir.</summary>
 public sealed class HealthCheckService
 {
     private const string Unreadable = "Windows bu değeri okuyamadı (bilinmiyor).";
@@ -139,10 +139,10 @@ public sealed class HealthCheckService
                 "SELECT Name, DriverVersion, Status, NetEnabled FROM Win32_NetworkAdapter WHERE PhysicalAdapter=True");
             foreach (ManagementObject mo in searcher.Get())
             {
-                object en = mo["NetEnabled"];
+                object netEnabled = mo["NetEnabled"];
                 // Only physical adapters with NetEnabled set to true are considered. A null or
                 // non-bool value is skipped. The first match is reported.
-                if (en is not bool b || !b)
+                if (netEnabled is not bool b || !b)
                 {
                     continue;
                 }
