@@ -18,18 +18,16 @@ public sealed class RegistryKey : IDisposable
 
     private readonly Node _node;
     private readonly bool _writable;
-    private readonly bool _isRoot;
 
-    private RegistryKey(Node node, bool writable, bool isRoot)
+    private RegistryKey(Node node, bool writable)
     {
         _node = node;
         _writable = writable;
-        _isRoot = isRoot;
     }
 
     public string Name => _node.Path;
 
-    internal static RegistryKey CreateRoot(string name) => new(new Node(name, null), writable: true, isRoot: true);
+    internal static RegistryKey CreateRoot(string name) => new(new Node(name, null), writable: true);
 
     public RegistryKey? OpenSubKey(string name) => OpenSubKey(name, writable: false);
 
@@ -38,7 +36,7 @@ public sealed class RegistryKey : IDisposable
         lock (Gate)
         {
             var node = Find(name, create: false);
-            return node is null ? null : new RegistryKey(node, writable, isRoot: false);
+            return node is null ? null : new RegistryKey(node, writable);
         }
     }
 
@@ -49,7 +47,7 @@ public sealed class RegistryKey : IDisposable
         lock (Gate)
         {
             EnsureWritable();
-            return new RegistryKey(Find(subkey, create: true)!, writable, isRoot: false);
+            return new RegistryKey(Find(subkey, create: true)!, writable);
         }
     }
 
@@ -188,7 +186,7 @@ public sealed class RegistryKey : IDisposable
     private sealed class Node(string name, Node? parent)
     {
         public string Name { get; } = name;
-        public Node? Parent { get; private set; } = parent;
+        public Node? Parent { get; } = parent;
         public bool IsDeleted { get; private set; }
         public string Path => Parent is null ? Name : Parent.Path + "\\" + Name;
         public Dictionary<string, Node> Children { get; } = new(StringComparer.OrdinalIgnoreCase);

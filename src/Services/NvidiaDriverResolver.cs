@@ -300,7 +300,7 @@ public sealed class NvidiaDriverResolver
         // Build 22000 and above is treated as Windows 11, and anything lower as Windows 10.
         var build = Environment.OSVersion.Version.Build;
         var is64 = Environment.Is64BitOperatingSystem;
-        if (build >= 22000) return is64 ? 135 : 135;
+        if (build >= 22000) return 135;
         return is64 ? 57 : 56;
     }
 

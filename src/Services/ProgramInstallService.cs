@@ -264,8 +264,7 @@ namespace LandeBex.Services
                 // Treated as an MSI removal when msiexec is the program or the arguments hold an
                 // /X product switch.
                 if (fileName.EndsWith("msiexec.exe", StringComparison.OrdinalIgnoreCase)
-                    || arguments.Contains("/X", StringComparison.OrdinalIgnoreCase)
-                    || arguments.Contains("/x", StringComparison.OrdinalIgnoreCase))
+                    || arguments.Contains("/X", StringComparison.OrdinalIgnoreCase))
                 {
                     // Many entries give /I (install or repair) for the product; removal needs /X.
                     arguments = System.Text.RegularExpressions.Regex.Replace(arguments, @"(?i)/I(?=\s*\{)", "/X");

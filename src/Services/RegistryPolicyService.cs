@@ -59,8 +59,7 @@ namespace LandeBex.Services
 
                 // Convert throws for strings that are not numbers and for QWORDs above int range;
                 // the catch turns that into Fail.
-                int value = Convert.ToInt32(raw);
-                return RegistryOperationResult<int>.Ok(value);
+                return RegistryOperationResult<int>.Ok(Convert.ToInt32(raw));
             }
             catch (Exception ex)
             {

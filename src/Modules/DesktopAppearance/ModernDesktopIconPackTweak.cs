@@ -35,15 +35,15 @@ internal sealed class ModernDesktopIconPackTweak : TweakBase
     /// </summary>
     private static readonly (string FileName, string ShortcutPattern)[] ShortcutIconRules =
     {
-        ("HardDiskSentinel.ico", @"(?i)Hard Disk Sentinel(?!.*Tray)(?!.*Kald)"),
-        ("Steam.ico",          @"(?i)^Steam\.lnk$"),
-        ("Word.ico",           @"(?i)^Word\.lnk$"),
-        ("Excel.ico",          @"(?i)^Excel\.lnk$"),
-        ("PowerPoint.ico",      @"(?i)^PowerPoint\.lnk$"),
-        ("Outlook.ico",         @"(?i)^Outlook"),
-        ("Office.ico",          @"(?i)^Office\.lnk$"),
-        ("NvrEv.ico",          @"(?i)NvrEv|Ev.?Kamera|NStation"),
-        ("NvrDukkan.ico",      @"(?i)NvrDukkan|D[uü]kkan.?Kamera")
+        (AssetHdSentinel, @"(?i)Hard Disk Sentinel(?!.*Tray)(?!.*Kald)"),
+        (AssetSteam,      @"(?i)^Steam\.lnk$"),
+        (AssetWord,       @"(?i)^Word\.lnk$"),
+        (AssetExcel,      @"(?i)^Excel\.lnk$"),
+        (AssetPowerPoint, @"(?i)^PowerPoint\.lnk$"),
+        (AssetOutlook,    @"(?i)^Outlook"),
+        (AssetOffice,     @"(?i)^Office\.lnk$"),
+        (AssetNvrEv,      @"(?i)NvrEv|Ev.?Kamera|NStation"),
+        (AssetNvrDukkan,  @"(?i)NvrDukkan|D[uü]kkan.?Kamera")
     };
 
     /// <summary>
@@ -115,8 +115,7 @@ internal sealed class ModernDesktopIconPackTweak : TweakBase
     /// </summary>
     internal static string GetPackagedDir()
     {
-        var baseDir = AppContext.BaseDirectory;
-        return Path.GetFullPath(Path.Combine(baseDir, "Assets", "DesktopIcons"));
+        return Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "Assets", "DesktopIcons"));
     }
 
     /// <summary>

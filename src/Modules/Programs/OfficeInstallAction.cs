@@ -126,8 +126,7 @@ public sealed class OfficeInstallAction : IProgramAction
         for (var i = 0; i < 30 && !IsInstalled(); i++)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            var p = Math.Min(98, 85 + i);
-            progress.Report(new ProgramInstallProgress("Kuruluyor…", p));
+            progress.Report(new ProgramInstallProgress("Kuruluyor…", Math.Min(98, 85 + i)));
             await Task.Delay(1000, cancellationToken).ConfigureAwait(false);
         }
 

@@ -97,8 +97,7 @@ public sealed class PortableZipInstallAction : IProgramAction
             else
             {
                 // Düz exe indirildi (ör. Rufus)
-                var target = Path.Combine(destDir, _exeName);
-                File.Copy(zipPath, target, overwrite: true);
+                File.Copy(zipPath, Path.Combine(destDir, _exeName), overwrite: true);
             }
 
             if (GetLaunchPath() == null)

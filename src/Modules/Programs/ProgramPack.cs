@@ -92,12 +92,12 @@ public sealed class ProgramPack : IProgramPack
                     string status = p.StatusText;
                     // The percent is appended only to the two known stage texts, which must match
                     // the strings the actions report exactly.
-                    if (p.Percent is { } eh)
+                    if (p.Percent is { } percent)
                     {
                         if (p.StatusText == "İndiriliyor…")
-                            status = $"İndiriliyor… %{eh:0}";
+                            status = $"İndiriliyor… %{percent:0}";
                         else if (p.StatusText == "Kuruluyor…")
-                            status = $"Kuruluyor… %{eh:0}";
+                            status = $"Kuruluyor… %{percent:0}";
                     }
 
                     progress.Report(new ProgramInstallProgress(
@@ -162,7 +162,7 @@ public sealed class ProgramPack : IProgramPack
                 if (action.CanUninstall)
                     await action.UninstallAsync(progress, cancellationToken).ConfigureAwait(false);
                 else if (!await AppServices.ProgramInstaller.TrySilentUninstallAsync(
-                             cancellationToken, new[] { action.Title }).ConfigureAwait(false))
+                             cancellationToken, action.Title).ConfigureAwait(false))
                     failed++;
             }
             catch (OperationCanceledException)
