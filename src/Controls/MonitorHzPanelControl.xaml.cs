@@ -29,15 +29,17 @@ public sealed partial class MonitorHzPanelControl : UserControl
         {
             // When no primary entry is found or its name is blank, the device name falls back to
             // the service's primary-device lookup.
-            var primary = _display.ListDisplayDevices().FirstOrDefault(d=>d.IsPrimary);
-            _deviceName=primary.DeviceName;
-            if(string.IsNullOrWhiteSpace(_deviceName))_deviceName=_display.GetPrimaryDeviceName();
+            var primary = _display.ListDisplayDevices().FirstOrDefault(d => d.IsPrimary);
+            _deviceName = primary.DeviceName;
+            if (string.IsNullOrWhiteSpace(_deviceName))
+                _deviceName = _display.GetPrimaryDeviceName();
             var current = _display.GetCurrentMode(_deviceName);
             CurrentText.Text = $"Şu an: {current.Width}×{current.Height} @ {current.RefreshHz} Hz";
-            var friendly=primary.FriendlyName;
-            if(string.IsNullOrWhiteSpace(friendly))friendly=_deviceName;
-            DeviceText.Text=$"Ekran: {friendly}";
- var rates = _display.ListSupportedRefreshRates(_deviceName);
+            var friendly = primary.FriendlyName;
+            if (string.IsNullOrWhiteSpace(friendly))
+                friendly = _deviceName;
+            DeviceText.Text = $"Ekran: {friendly}";
+            var rates = _display.ListSupportedRefreshRates(_deviceName);
             HzCombo.Items.Clear();
             foreach (var hz in rates)
                 HzCombo.Items.Add($"{hz} Hz");

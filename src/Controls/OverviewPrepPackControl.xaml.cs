@@ -140,7 +140,7 @@ public sealed partial class OverviewPrepPackControl : UserControl
         StatusText.Text = _viewModel.StatusLabel;
         // The bar spins only while busy and no percentage is known; once the view model reports a
         // determinate value, the real percent is shown instead.
-        OverallProgress.IsIndeterminate = _viewModel.ProgressIsDeterminate ? false : _viewModel.IsBusy;
+        OverallProgress.IsIndeterminate = !_viewModel.ProgressIsDeterminate && _viewModel.IsBusy;
         if (_viewModel.ProgressIsDeterminate)
         {
             OverallProgress.Value = _viewModel.ProgressPercent;

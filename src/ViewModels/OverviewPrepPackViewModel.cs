@@ -75,7 +75,7 @@ public sealed class OverviewPrepPackViewModel
         StatusLabel = "Çalışıyor…";
         ProgressPercent = 0;
         ProgressIsDeterminate = true;
-        ProgressPercentLabel = $"%{0:0}";
+        ProgressPercentLabel = "%0";
         // A new run drops what the previous run did, so only the latest run can be undone.
         _lastSucceededSteps.Clear();
         _startupDisabledIds.Clear();
@@ -160,7 +160,7 @@ public sealed class OverviewPrepPackViewModel
                 : "Tamamlandı";
             ProgressPercent = 100;
             ProgressIsDeterminate = true;
-            ProgressPercentLabel = $"%{100:0}";
+            ProgressPercentLabel = "%100";
             SummaryText = $"Özet: {ok} Tamam, {failed} Başarısız, {skipped} Atlandı";
             // Undo becomes available only when at least one step succeeded in this run.
             CanUndo = _lastSucceededSteps.Count > 0;

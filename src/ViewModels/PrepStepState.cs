@@ -1,8 +1,7 @@
 namespace LandeBex.ViewModels;
 
 /// <summary>
-/// Estado de un paso de la preparación: Pendiente / En curso / Listo /
-/// Error / Saltado.
+/// The state of one preparation step.
 /// </summary>
 public enum PrepStepState
 {

@@ -405,7 +405,6 @@ public sealed class ProgramActionViewModel
         {
             "İndiriliyor…" => $"İndiriliyor… %{percent:0}",
             "Kuruluyor…" => $"Kuruluyor… %{percent:0}",
-            _ when statusText.Contains('%', StringComparison.Ordinal) => statusText,
             _ => statusText
         };
 }

@@ -12,7 +12,6 @@ using LandeBex.Modules.History;
 using LandeBex.Modules.SystemTools;
 using LandeBex.Modules.AppPermissions;
 using LandeBex.ViewModels;
-using Microsoft.UI;
 using Microsoft.UI.Text;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -49,14 +48,14 @@ public sealed partial class CategoryContentView : UserControl
 
         // Module checks run in order and most branches return, so a module matching an earlier
         // check never reaches the generic tweak and program loops at the end.
-        if (viewModel.Module is OverviewModule)
+        if (viewModel.Module is OverviewModule overviewModule)
         {
             TweakList.Children.Add(new SystemInfoPanelControl());
             TweakList.Children.Add(new MonitorHzPanelControl());
             var prepPack = new OverviewPrepPackControl();
             // The overview shows only these three panels; the view model's tweak and program lists
             // are not rendered for it.
-            prepPack.Bind(new OverviewPrepPackViewModel((OverviewModule)viewModel.Module));
+            prepPack.Bind(new OverviewPrepPackViewModel(overviewModule));
             TweakList.Children.Add(prepPack);
             return;
         }
