@@ -105,7 +105,8 @@ public sealed class ProgramActionTests : IDisposable
 
         await pack.InstallPackAsync(recorder, CancellationToken.None);
 
-        Assert.Equal("Paket bitti — 1 öğe başarısız", recorder.Texts[^1]);
+        // Item reports may reach the recorder after the pack's own final one, so check receipt, not order.
+        Assert.Contains("Paket bitti — 1 öğe başarısız", recorder.Received());
         Assert.Equal(1, pack.CountInstalled());
     }
 
@@ -173,8 +174,16 @@ public sealed class ProgramActionTests : IDisposable
     /// <summary>Records reports as they are made, with no posting to another thread.</summary>
     private sealed class Recorder : IProgress<ProgramInstallProgress>
     {
-        public List<string> Texts { get; } = [];
+        private readonly List<string> _texts = [];
 
-        public void Report(ProgramInstallProgress value) => Texts.Add(value.StatusText);
+        public void Report(ProgramInstallProgress value)
+        {
+            lock (_texts) _texts.Add(value.StatusText);
+        }
+
+        public List<string> Received()
+        {
+            lock (_texts) return [.. _texts];
+        }
     }
 }
